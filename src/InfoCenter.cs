@@ -33,6 +33,7 @@ namespace DraleVan {
             _formInstance = new InfoCenterForm(_poller);
             _poller.Start();
             _scheduler.Start();
+            CreateTrayIcon();
             Logging.Log(3, "Running application");
             // Runs with no main form, so the loop ends only through Application.Exit.
             Application.Run();
