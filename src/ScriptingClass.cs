@@ -36,7 +36,7 @@ namespace DraleVan {
             try {
                 RegistryKey reg = Registry.LocalMachine;
                 reg = reg.OpenSubKey(Config.NirvanaRegRoot);
-                appDir = (string)reg.GetValue("AppDir");
+                appDir = (string)reg.GetValue("AppDir", "");
 
                 _pcmaticAppdir = appDir;
             } catch (Exception e) {

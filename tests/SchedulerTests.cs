@@ -1,0 +1,21 @@
+namespace DraleVan.Tests {
+    using Xunit;
+
+    /// <summary>
+    /// The scheduled scans of the products that ask for them
+    /// </summary>
+    public class SchedulerTests {
+        [Fact]
+        public void ScheduledProductGetsCheckScheduleThenScan() {
+            StandIns.Start();
+            Scheduler scheduler = new Scheduler();
+            scheduler.Start();
+            StandIns.PumpUntil(() => StandIns.Lines(StandIns.Calls).Length >= 2, 40);
+            scheduler.Stop();
+
+            Assert.Equal(new[] {
+                string.Format("wscript.exe //B {0}\\checkschedule.wsf", StandIns.AppDir),
+                string.Format("wscript.exe //B {0}\\scan.wsf", StandIns.AppDir) }, StandIns.Lines(StandIns.Calls));
+        }
+    }
+}
