@@ -4,7 +4,6 @@ namespace DraleVan.Tests {
     using System.Reflection;
     using System.Text;
     using System.Windows.Forms;
-    using Timer = System.Windows.Forms.Timer;
     using Microsoft.Win32;
     using Xunit;
 
