@@ -10,6 +10,7 @@ namespace DraleVan {
     public class InfoCenterForm : Form {
         private System.ComponentModel.IContainer components;
         private WebBrowser notifierBrowser;
+        private System.Windows.Forms.Timer pageLoadTimer;
         
         /// <summary>
         /// A reference to the poller.  Enables us to subscribe to its tick handler
@@ -33,7 +34,9 @@ namespace DraleVan {
         /// Automatically generated initialization of components
         /// </summary>
         private void InitializeComponent() {
+            this.components = new System.ComponentModel.Container();
             this.notifierBrowser = new System.Windows.Forms.WebBrowser();
+            this.pageLoadTimer = new System.Windows.Forms.Timer(this.components);
             this.SuspendLayout();
             // 
             // notifierBrowser
@@ -45,6 +48,11 @@ namespace DraleVan {
             this.notifierBrowser.ScrollBarsEnabled = false;
             this.notifierBrowser.Size = new System.Drawing.Size(800, 570);
             this.notifierBrowser.TabIndex = 0;
+            // 
+            // pageLoadTimer
+            // 
+            this.pageLoadTimer.Interval = 10000;
+            this.pageLoadTimer.Tick += new System.EventHandler(this.pageLoadTimer_Tick);
             // 
             // InfoCenterForm
             // 
@@ -183,8 +191,17 @@ namespace DraleVan {
                                                                           Config.WebRoot, postData,
                                                                           DateTime.Now.Millisecond));
 
-            Logging.Log(2, "Sleeping for 10 seconds to make sure page is loaded");
-            Thread.Sleep(10000);
+            Logging.Log(2, "Waiting 10 seconds to make sure page is loaded");
+            this.pageLoadTimer.Start();
+        }
+
+        /// <summary>
+        /// Shows the info center once its page has had the time to load
+        /// </summary>
+        /// <param name="sender">The timer that ticked</param>
+        /// <param name="e">Event arguments</param>
+        private void pageLoadTimer_Tick(object sender, EventArgs e) {
+            this.pageLoadTimer.Stop();
             this.DisplayInfoCenter();
         }
         #endregion

@@ -5,6 +5,7 @@ namespace DraleVan {
     using Microsoft.Win32;
     using System.Diagnostics;
     using System.Threading;
+    using System.Threading.Tasks;
     using System.IO;
 
     /// <summary>
@@ -15,6 +16,11 @@ namespace DraleVan {
         /// Private timer object
         /// </summary>
         private System.Windows.Forms.Timer _timer;
+
+        /// <summary>
+        /// Whether a tick is still waiting to launch its products' scans
+        /// </summary>
+        private bool _ticking;
 
         /// <summary>
         /// Constructor for a Scheduler object.  Sets up a timer and an event handler for its tick
@@ -38,7 +44,11 @@ namespace DraleVan {
         /// </summary>
         /// <param name="sender">The object that is sending this event</param>
         /// <param name="e">Any event args for the sender object</param>
-        private void _timer_Tick(object sender, EventArgs e) {
+        private async void _timer_Tick(object sender, EventArgs e) {
+            if (_ticking) {
+                return;
+            }
+            _ticking = true;
             Logging.Log(3, "Scheduler timer ticked");
 
             string appDir = "";
@@ -57,19 +67,19 @@ namespace DraleVan {
                         
                         Process.Start(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\wscript.exe", "//B \"" + appDir + @"\checkschedule.wsf""");
 
-                        Thread.Sleep(30 * 1000);
+                        await Task.Delay(30 * 1000);
 
                         int runAfter = 0;
                         if (keyname == Config.PCMagnumRegRoot) {
                             RegistryKey magnum = Registry.CurrentUser.OpenSubKey(Config.PCMagnumRegRoot);
-                            runAfter = (int) magnum.GetValue("ScheduleEnabled");
+                            runAfter = (int) magnum.GetValue("ScheduleEnabled", 0);
                         } else {
-                            runAfter = (int) product.GetValue("ScheduleEnabled");
+                            runAfter = (int) product.GetValue("ScheduleEnabled", 0);
                         }
 
                         if (runAfter > 0) {
                             Logging.Log(1, "Found scheduled scan to run in " + runAfter + " seconds");
-                            Thread.Sleep(runAfter * 1000);
+                            await Task.Delay(runAfter * 1000);
                             Logging.Log(1, "Launching scheduled scan for " + subKeys[i]);
                             Process.Start(Environment.GetFolderPath(Environment.SpecialFolder.System) + @"\wscript.exe", "//B \"" + appDir + @"\scan.wsf""");
                         }
@@ -81,6 +91,7 @@ namespace DraleVan {
             } catch (Exception ex) {
                 Logging.Log(1, string.Format("Error trying to launch checkschedule.wsf : {0}", ex.ToString()));
             }
+            _ticking = false;
         }
 
         #region Methods to support the timer

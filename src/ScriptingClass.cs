@@ -1,5 +1,6 @@
 namespace DraleVan {
     using System;
+    using System.ComponentModel;
     using System.Runtime.InteropServices;
     using Microsoft.Win32;
     using System.Diagnostics;
@@ -64,7 +65,7 @@ namespace DraleVan {
 
                 // Close notifier
                 _formInstance.Close();
-            } catch (FileNotFoundException cse) {
+            } catch (Win32Exception cse) {
                 Logging.Log(1, string.Format(@"Error trying to launch PC Matic at {0}\PCMatic.exe : {1}", appDir, cse.ToString()));
             }
         }
@@ -94,7 +95,7 @@ namespace DraleVan {
 
                 // Close notifier
                 _formInstance.Close();
-            } catch (FileNotFoundException cse) {
+            } catch (Win32Exception cse) {
                 Logging.Log(1, @"Error trying to launch PC Matic uninstaller at " + appDir + @"\unins000.exe : " + cse.ToString());
             }
         }

@@ -1,4 +1,5 @@
 namespace DraleVan.Tests {
+    using System;
     using Xunit;
 
     /// <summary>
@@ -10,8 +11,10 @@ namespace DraleVan.Tests {
             StandIns.Start();
             MessagePoller poller = new MessagePoller();
             InfoCenterForm form = new InfoCenterForm(poller);
+            DateTime called = DateTime.Now;
             form.ShowMessagingCenter(poller.PostData);
-            StandIns.PumpUntil(() => false, 1);
+            Assert.True(DateTime.Now - called < TimeSpan.FromSeconds(5), "The wait for the page holds up the message loop");
+            StandIns.PumpUntil(() => false, 11);
 
             form.Close();
 

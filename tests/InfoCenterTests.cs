@@ -38,12 +38,18 @@ namespace DraleVan.Tests {
             Func<string, object> program = name => typeof(InfoCenter).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             Timer user = new Timer();
             user.Interval = 100;
+            int ticks = 0;
             user.Tick += (o, e) => {
-                user.Stop();
                 Menu.MenuItemCollection menu = ((NotifyIcon)program("_trayIcon")).ContextMenu.MenuItems;
-                menu[0].PerformClick();
-                AppDomain.CurrentDomain.SetData("shown", ((Form)program("_formInstance")).Visible);
-                menu[1].PerformClick();
+                if (ticks++ == 0) {
+                    menu[0].PerformClick();
+                }
+                bool shown = ((Form)program("_formInstance")).Visible;
+                if (shown || ticks > 150) {
+                    user.Stop();
+                    AppDomain.CurrentDomain.SetData("shown", shown);
+                    menu[1].PerformClick();
+                }
             };
             user.Start();
             typeof(InfoCenter).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);

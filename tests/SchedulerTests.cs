@@ -1,4 +1,5 @@
 namespace DraleVan.Tests {
+    using System;
     using Xunit;
 
     /// <summary>
@@ -9,7 +10,10 @@ namespace DraleVan.Tests {
         public void ScheduledProductGetsCheckScheduleThenScan() {
             StandIns.Start();
             Scheduler scheduler = new Scheduler();
+            DateTime started = DateTime.Now;
             scheduler.Start();
+            StandIns.PumpUntil(() => StandIns.Lines(StandIns.Calls).Length >= 1, 10);
+            Assert.True(DateTime.Now - started < TimeSpan.FromSeconds(10), "The wait for checkschedule holds up the message loop");
             StandIns.PumpUntil(() => StandIns.Lines(StandIns.Calls).Length >= 2, 40);
             scheduler.Stop();
 

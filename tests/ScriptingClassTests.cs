@@ -15,7 +15,7 @@ namespace DraleVan.Tests {
             InfoCenterForm form = new InfoCenterForm(poller);
             foreach (Action<ScriptingClass> button in new Action<ScriptingClass>[] { page => page.LaunchPCMatic(), page => page.UninstallPCMatic(), page => page.HideInfoCenterWindow() }) {
                 form.ShowMessagingCenter(poller.PostData);
-                StandIns.PumpUntil(() => false, 1);
+                StandIns.PumpUntil(() => false, 11);
                 button((ScriptingClass)((WebBrowser)form.Controls[0]).ObjectForScripting);
                 Assert.False(form.Visible);
             }
