@@ -3,7 +3,6 @@ namespace DraleVan {
     using System.ComponentModel;
     using System.Drawing;
     using System.IO;
-    using System.Threading;
     using System.Windows.Forms;
     using Microsoft.Win32;
 

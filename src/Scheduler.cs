@@ -4,7 +4,6 @@ namespace DraleVan {
     using System.Security.Principal;
     using Microsoft.Win32;
     using System.Diagnostics;
-    using System.Threading;
     using System.Threading.Tasks;
     using System.IO;
 

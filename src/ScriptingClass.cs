@@ -4,7 +4,6 @@ namespace DraleVan {
     using System.Runtime.InteropServices;
     using Microsoft.Win32;
     using System.Diagnostics;
-    using System.IO;
     
     /// <summary>
     /// Class to be the scripting object visible to javascript in the form's browser
