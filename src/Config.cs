@@ -62,11 +62,9 @@ namespace DraleVan {
                     WebRoot = "http://staging.cyvavex.com/notifier";
                 }
 
-                int pollSecs = (int)reg.GetValue("PollSecs", POLL_SECONDS);
-                POLL_SECONDS = pollSecs;
+                POLL_SECONDS = (int)reg.GetValue("PollSecs", POLL_SECONDS);
 
-                int schedulerPollSecs = (int)reg.GetValue("SchedulerPollSecs", SCHEDULER_POLL_SECONDS);
-                SCHEDULER_POLL_SECONDS = schedulerPollSecs;
+                SCHEDULER_POLL_SECONDS = (int)reg.GetValue("SchedulerPollSecs", SCHEDULER_POLL_SECONDS);
             } catch (Exception e) {
                 Logging.Log(1, "Registry error setting up config vars");
                 Logging.Log(5, string.Format("Exception info: {0}", e.Message));

@@ -82,16 +82,12 @@ namespace DraleVan {
         /// </summary>
         public string PostData {
             get {
-                string postStr = "";
-
                 Logging.Log(2, "Building Postdata");
-                postStr += string.Format("nirvanaCID={0}&language={1}&aff={2}&ver={3}&magnumCID={4}&magnumLang={5}&magnumAff={6}&tuneupCID={7}&tuneupLang={8}&pcmaticHSCID={9}&pcmaticHSLang={10}&pcmaticHSAff={11}",
+                return string.Format("nirvanaCID={0}&language={1}&aff={2}&ver={3}&magnumCID={4}&magnumLang={5}&magnumAff={6}&tuneupCID={7}&tuneupLang={8}&pcmaticHSCID={9}&pcmaticHSLang={10}&pcmaticHSAff={11}",
                     PCMaticInfo.Cid, PCMaticInfo.Lang, PCMaticInfo.Aff, Updater.Version,
                     PCMagnumInfo.Cid, PCMagnumInfo.Lang, PCMagnumInfo.Aff,
                     PCTuneupInfo.Cid, PCTuneupInfo.Lang,
-                    PCMaticHSInfo.Cid, PCMaticHSInfo.Lang, PCMaticHSInfo.Aff);               
-
-                return postStr;
+                    PCMaticHSInfo.Cid, PCMaticHSInfo.Lang, PCMaticHSInfo.Aff);
             }
         }
 

@@ -30,15 +30,11 @@ namespace DraleVan {
                 return _pcmaticAppdir;
             }
 
-            string appDir = "";
-
             Logging.Log(2, "Getting pcmatic appdir from registry");
             try {
                 RegistryKey reg = Registry.LocalMachine;
                 reg = reg.OpenSubKey(Config.NirvanaRegRoot);
-                appDir = (string)reg.GetValue("AppDir", "");
-
-                _pcmaticAppdir = appDir;
+                _pcmaticAppdir = (string)reg.GetValue("AppDir", "");
             } catch (Exception e) {
                 Logging.Log(1, string.Format("Error fetching pcmatic appdir from registry: {0}", e.Message));
             }
