@@ -26,7 +26,7 @@ namespace DraleVan {
                 postRequest.ContentType = "application/x-www-form-urlencoded";
 
                 // Get the post as a byte stream
-                byte[] postStreamEncoding = System.Text.Encoding.ASCII.GetBytes(postStr);
+                byte[] postStreamEncoding = Encoding.ASCII.GetBytes(postStr);
 
                 // Write the post to the request
                 Stream outputStream = postRequest.GetRequestStream();

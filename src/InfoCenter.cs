@@ -57,7 +57,7 @@ namespace DraleVan {
             _trayIcon.Visible = true;
         }
 
-        static void OnExit(object sender, System.EventArgs e) {
+        static void OnExit(object sender, EventArgs e) {
             Logging.Log(1, "Exiting from OnExit");
             // Disposing first removes the icon from the tray at once rather than leaving it until
             // the mouse passes over it.
@@ -65,7 +65,7 @@ namespace DraleVan {
             Application.Exit();
         }
 
-        static void OnShow(object sender, System.EventArgs e) {
+        static void OnShow(object sender, EventArgs e) {
             Logging.Log(1, "Form OnShow");
             _formInstance.ShowMessagingCenter(_poller.PostData);
         }

@@ -1,10 +1,8 @@
 namespace DraleVan {
     using System;
-    using System.ComponentModel;
     using System.Drawing;
     using System.IO;
     using System.Windows.Forms;
-    using Microsoft.Win32;
 
     public class InfoCenterForm : Form {
         private System.ComponentModel.IContainer components;

@@ -1,6 +1,5 @@
 namespace DraleVan {
     using System;
-    using System.Windows.Forms;
     using System.Security.Principal;
     using Microsoft.Win32;
     using System.Diagnostics;
