@@ -49,8 +49,7 @@ namespace DraleVan {
                 responseReader.Close();
                 responseStream.Close();
             } catch (WebException wex) {
-                string err = wex.ToString();
-                Logging.Log(1, string.Format("Error posting to {0} : {1}", page, err));
+                Logging.Log(1, string.Format("Error posting to {0} : {1}", page, wex.ToString()));
 
                 // Return that there was an error as the result
                 responseStr = "error";
